@@ -10,6 +10,11 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator.Tests
     {
         private string m_dir = Directory.CreateTempSubdirectory("InstanceCreator.Tests").FullName;
 
+        private string InstanceFile
+        {
+            get { return Path.Combine(m_dir, "instance.xml"); }
+        }
+
         public void Dispose()
         {
             Directory.Delete(m_dir, true);
@@ -17,7 +22,7 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator.Tests
 
         private string FileArg
         {
-            get { return "-file:" + Path.Combine(m_dir, "instance.xml"); }
+            get { return "-file:" + InstanceFile; }
         }
 
         private static string Run(params string[] args)
@@ -45,7 +50,7 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator.Tests
         private XmlElement Root()
         {
             XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.Load(Path.Combine(m_dir, "instance.xml"));
+            xmlDoc.Load(InstanceFile);
             return xmlDoc.DocumentElement;
         }
 
@@ -101,15 +106,15 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator.Tests
         {
             // -release left out
             Assert.Contains("possible arguments", Run("-isi", "-instset:Sets", "-guid:G", "-version:1", "-un:U", "-dn:D", "-desc:X", FileArg));
-            Assert.False(File.Exists(Path.Combine(m_dir, "instance.xml")));
+            Assert.False(File.Exists(InstanceFile));
 
             Assert.Contains("possible arguments", Run("-isi", "-product", "-relpath:P", "-desc:X", "-dn:D", "-un:U", "-version:1", FileArg));
 
-            string product = "-product -relpath:P -desc:X -dn:D -un:U -version:1";
-            Assert.Equal(new FileNotFoundException().Message, Run((product + " " + FileArg).Split(' ')).Trim());
+            string[] product = { "-product", "-relpath:P", "-desc:X", "-dn:D", "-un:U", "-version:1", FileArg };
+            Assert.Equal(new FileNotFoundException().Message, Run(product).Trim());
 
-            File.WriteAllText(Path.Combine(m_dir, "instance.xml"), "not xml");
-            Assert.StartsWith("Data at the root level is invalid", Run((product + " " + FileArg).Split(' ')));
+            File.WriteAllText(InstanceFile, "not xml");
+            Assert.StartsWith("Data at the root level is invalid", Run(product));
         }
 
         [Fact]
