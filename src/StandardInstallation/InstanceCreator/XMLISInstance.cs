@@ -78,8 +78,8 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator
             XmlAttribute desc = xmlDoc.CreateAttribute("Description");
             desc.InnerText = Description;
 
-            XmlAttribute dyname = xmlDoc.CreateAttribute("DisplayName");
-            dyname.InnerText = DisplayName;
+            XmlAttribute dname = xmlDoc.CreateAttribute("DisplayName");
+            dname.InnerText = DisplayName;
 
             XmlAttribute instset = xmlDoc.CreateAttribute("InstallationSetPath");
             instset.InnerText = InstallationSetDir;
@@ -97,7 +97,7 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator
             guid.InnerText = GUID;            
 
             rootNode.Attributes.Append(desc);
-            rootNode.Attributes.Append(dyname);
+            rootNode.Attributes.Append(dname);
             rootNode.Attributes.Append(instset);
             rootNode.Attributes.Append(guid);
             rootNode.Attributes.Append(rels);
@@ -130,8 +130,8 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator
             XmlAttribute relPath = xmlDoc.CreateAttribute("RelativePath");
             relPath.InnerText = RelativePath;
 
-            XmlAttribute dyname = xmlDoc.CreateAttribute("DisplayName");
-            dyname.InnerText = DisplayName;
+            XmlAttribute dname = xmlDoc.CreateAttribute("DisplayName");
+            dname.InnerText = DisplayName;
 
             XmlAttribute vers = xmlDoc.CreateAttribute("Version");
             vers.InnerText = Version;
@@ -141,7 +141,7 @@ namespace torneTec.MSIBootstrapper.InstallationSetInstanceCreator
 
             prod.Attributes.Append(relPath);
             prod.Attributes.Append(desc);
-            prod.Attributes.Append(dyname);
+            prod.Attributes.Append(dname);
             prod.Attributes.Append(uname);
             prod.Attributes.Append(vers);
 
